@@ -170,7 +170,7 @@ public class WebProtocolManager : MonoBehaviour
 		{
 			response.code = -1;
 			response.message = "request time out";
-			if(www != null)
+			if(www != null && www.error != null)
 				response.message = www.error;
 			return response;
 		}

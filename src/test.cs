@@ -18,7 +18,7 @@ public class test : MonoBehaviour
     int buttonCount = 0;
     int buttonLineCount = 0;
 
-    private string _hostname = "http://203.0.113.10/api.php";
+    public string _hostname = "http://203.0.113.10/api.php";
 
 	void NextLine()
 	{
