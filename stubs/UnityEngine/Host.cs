@@ -52,13 +52,15 @@ namespace UnityEngine
         public static bool RunUntilIdle(float maxSeconds)
         {
             var end = Time.now + maxSeconds;
+            bool waiting;
             do
             {
                 Thread.Sleep(16);
                 RunFrame();
+                waiting = _behaviours.Any(b => b._coroutines.Count > 0);
             }
-            while (_behaviours.Any(b => b._coroutines.Count > 0) && Time.now < end);
-            return !_behaviours.Any(b => b._coroutines.Count > 0);
+            while (waiting && Time.now < end);
+            return !waiting;
         }
 
         /// <summary>
