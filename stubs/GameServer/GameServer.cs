@@ -97,7 +97,12 @@ public sealed class GameServer : IDisposable
         if (session != null)
             _sessions.TryGetValue(session.Value, out player);
 
-        switch ((string)request["api"])
+        var api = (string)request["api"];
+        if (player == null && (api == "addtimeattackrank" || api == "getmail" || api == "acceptmail"))
+            return Reply(3, "not authorized");
+        _mails.TryGetValue(player ?? string.Empty, out var mail);
+
+        switch (api)
         {
             case "test":
             case "awaketimeattack":
@@ -111,9 +116,20 @@ public sealed class GameServer : IDisposable
             case "gettimeattackrank":
                 return GetTimeattackRank(player, (int)request["begin"], (int)request["length"]);
             case "addtimeattackrank":
+                // Keeps the player's best score; a ranked player gets a reward mail, one at a time.
+                var score = (float)request["score"];
+                if (!_scores.TryGetValue(player, out var best) || score > best)
+                    _scores[player] = score;
+                if (mail == null)
+                    _mails[player] = new JsonObject { ["post_idx"] = _nextPostIdx++, ["post_type"] = 1, ["tier"] = Ranking().IndexOf(player) + 1, ["season"] = Season };
+                return Reply(0, new JsonObject());
             case "getmail":
+                return Reply(0, new JsonObject { ["mails"] = mail == null ? new JsonArray() : new JsonArray(mail.DeepClone()) });
             case "acceptmail":
-                return player == null ? Reply(3, "not authorized") : PlayerAnswer(player, request);
+                if (mail == null || (int)mail["post_type"] != (int)request["post_type"] || (long)mail["post_idx"] != (long)request["post_idx"])
+                    return Reply(4, "no such mail");
+                _mails.Remove(player);
+                return Reply(0, new JsonObject());
             default:
                 return Reply(2, "unknown api");
         }
@@ -167,28 +183,5 @@ public sealed class GameServer : IDisposable
             ["ranks"] = new JsonArray(ranks.ToArray()),
             ["rank_size"] = ranking.Count,
         });
-    }
-
-    JsonObject PlayerAnswer(string player, JsonObject request)
-    {
-        _mails.TryGetValue(player, out var mail);
-        switch ((string)request["api"])
-        {
-            case "addtimeattackrank":
-                // Keeps the player's best score; a ranked player gets a reward mail, one at a time.
-                var score = (float)request["score"];
-                if (!_scores.TryGetValue(player, out var best) || score > best)
-                    _scores[player] = score;
-                if (mail == null)
-                    _mails[player] = new JsonObject { ["post_idx"] = _nextPostIdx++, ["post_type"] = 1, ["tier"] = Ranking().IndexOf(player) + 1, ["season"] = Season };
-                return Reply(0, new JsonObject());
-            case "getmail":
-                return Reply(0, new JsonObject { ["mails"] = mail == null ? new JsonArray() : new JsonArray(mail.DeepClone()) });
-            default:
-                if (mail == null || (int)mail["post_type"] != (int)request["post_type"] || (long)mail["post_idx"] != (long)request["post_idx"])
-                    return Reply(4, "no such mail");
-                _mails.Remove(player);
-                return Reply(0, new JsonObject());
-        }
     }
 }
