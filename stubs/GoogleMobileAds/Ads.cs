@@ -24,8 +24,6 @@ namespace GoogleMobileAds.Api
 
     public sealed class Reward : EventArgs
     {
-        public string Type { get; internal set; }
-        public double Amount { get; internal set; }
     }
 
     public abstract class Ad
@@ -93,7 +91,7 @@ namespace GoogleMobileAds.Api
         protected override void Play()
         {
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         Logarithmic,
         Linear,
-        Custom,
     }
 
     public sealed class AudioSource : Component
