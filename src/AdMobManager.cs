@@ -65,6 +65,8 @@ public class AdMobManager : MonoBehaviour
     {
         if (this._interstitialAd.IsLoaded())
             this._interstitialAd.Show();
+        else
+            StartCoroutine(DelayInterstitialLoad());
     }
 
     private void CreateInterstitial()
@@ -108,7 +110,7 @@ public class AdMobManager : MonoBehaviour
 
 #else
         AudioManager.GetSharedInstance().SetBgmVolume(isOn ? 1 : 0);
-        AudioManager.GetSharedInstance().SetSfxVolume(isOn ? 1 : 0);
+        AudioManager.GetSharedInstance().SetSfxVolume(isOn && !AudioManager.GetSharedInstance().IsSfxMute() ? 1 : 0);
 #endif
     }
     IEnumerator DelayInterstitialLoad()

@@ -20,6 +20,13 @@ public class SceneTests
         Assert.Equal(new[] { "close", "finish" }, calls);
         Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
         Assert.Equal(1f, AudioListener.volume);
+
+        AudioManager.GetSharedInstance().SetSfxMute(true);
+        ads.ShowVideoAd(() => { }, () => { }, () => { });
+        Host.RunUntilIdle(2);
+        float mutedVolume = AudioListener.volume;
+        AudioManager.GetSharedInstance().SetSfxMute(false);
+        Assert.Equal(0f, mutedVolume);
     }
 
     [Fact]
@@ -50,11 +57,17 @@ public class SceneTests
         int shownAtOnce = output.ToString().Split("Interstitial open").Length - 1;
         Host.RunUntilIdle(3);
         ads.SetOnInterstitialAd();
+        AdRequest.NoFill = true;
+        Host.RunUntilIdle(3);
+        AdRequest.NoFill = false;
+        ads.SetOnInterstitialAd();
+        Host.RunUntilIdle(3);
+        ads.SetOnInterstitialAd();
         Host.RunUntilIdle(3);
         System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
 
         Assert.Equal(1, shownAtOnce);
-        Assert.Equal(2, output.ToString().Split("Interstitial open").Length - 1);
+        Assert.Equal(3, output.ToString().Split("Interstitial open").Length - 1);
     }
 
     [Fact]
