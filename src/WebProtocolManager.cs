@@ -155,6 +155,7 @@ public class WebProtocolManager : MonoBehaviour
 		// The delegate is always called, even on error or timeout, and the object is destroyed
 		// afterwards.
 		_responseDelegate(PreProcessResponse(www));
+		www.Dispose();
 		
 		Close();
 	}

@@ -425,6 +425,7 @@ public class test : MonoBehaviour
         {
             Debug.Log(www.text);
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -455,5 +456,6 @@ public class test : MonoBehaviour
         {
             callback(null);
         }
+        www.Dispose();
     }
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -25,10 +26,11 @@ namespace UnityEngine
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", _fields));
     }
 
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient _client = new HttpClient(new HttpClientHandler { UseCookies = false });
 
+        readonly CancellationTokenSource _cancel = new CancellationTokenSource();
         byte[] _bytes = new byte[0];
         volatile bool _isDone;
 
@@ -81,10 +83,10 @@ namespace UnityEngine
         {
             try
             {
-                using var response = await _client.SendAsync(request);
+                using var response = await _client.SendAsync(request, _cancel.Token);
                 foreach (var header in response.Headers.Concat(response.Content.Headers))
                     responseHeaders[header.Key] = string.Join(", ", header.Value);
-                _bytes = await response.Content.ReadAsByteArrayAsync();
+                _bytes = await response.Content.ReadAsByteArrayAsync(_cancel.Token);
                 if (!response.IsSuccessStatusCode)
                     error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
@@ -94,5 +96,10 @@ namespace UnityEngine
             }
             _isDone = true;
         }
+
+        /// <summary>
+        /// Stops the request if it is still in flight.
+        /// </summary>
+        public void Dispose() => _cancel.Cancel();
     }
 }
