@@ -224,10 +224,10 @@ public class AudioManager : MonoBehaviour
         gameObject.GetComponent<AudioSource>().Play();
         // Destroyed one second after the clip ends so the tail finishes; a null clip would throw
         // on its length.
-        StartCoroutine(Remove3DSountObject(gameObject, clip.length + 1));
+        StartCoroutine(Remove3DSoundObject(gameObject, clip.length + 1));
     }
 
-    IEnumerator Remove3DSountObject(GameObject go, float delay)
+    IEnumerator Remove3DSoundObject(GameObject go, float delay)
     {
         yield return new WaitForSeconds(delay);
         Destroy(go);
