@@ -41,8 +41,8 @@ public static class Encoder
             using(Aes aes = Aes.Create())
             {
                 aes.Key = _key;
-                byte[] iv = data[..16];
-                return Encoding.UTF8.GetString(aes.DecryptCbc(data[16..], iv));
+                byte[] iv = data[..aes.IV.Length];
+                return Encoding.UTF8.GetString(aes.DecryptCbc(data[aes.IV.Length..], iv));
             }
         }
         catch(Exception e) when(e is FormatException || e is CryptographicException || e is ArgumentException)
